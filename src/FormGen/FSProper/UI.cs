@@ -52,6 +52,16 @@ namespace FormGen
 		}
 
 
+		// finds nearest element of given type up the visual tree
+		public static T FindVisualParent<T>( DependencyObject obj )
+			where T : DependencyObject
+		{
+			while ( obj != null && !( obj is T ) )
+				obj = VisualTreeHelper.GetParent( obj );
+			return obj as T;
+		}
+
+
 		/// <summary>
 		/// Validates provided controls with current validation rules.
 		/// </summary>

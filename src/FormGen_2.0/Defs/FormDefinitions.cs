@@ -67,7 +67,17 @@ namespace FormGen
         [Description("Customer Support Form")]
         CustomerSupport,
         [Description("Billing Form")]
-        Billing
+        Billing,
+        [Description("Contact and Mailing List Form")]
+        ContactAndMailingList,
+        [Description("Call Back Order Form")]
+        CallBackOrder,
+        [Description("Contact Support Form")]
+        ContactSupport,
+        [Description("Contact, Subject and Product Form")]
+        ContactsPlusSubjectPlusProduct,
+        [Description("Full Contact Form")]
+        FullContactForm
     }
 
     public enum TemplatesList
