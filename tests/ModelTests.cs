@@ -39,13 +39,17 @@ namespace FormGen.Tests
         [Fact]
         public void FieldCopyFromRestoresEditedFieldWithOwnOptions()
         {
-            Field field = new Field() { Name = "COLOR", Caption = "Color", FieldType = FieldTypes.ComboBox, Required = true, ErrorMsg = "Pick one" };
+            Field field = new Field() { Name = "COLOR", Caption = "Color", FieldType = FieldTypes.ComboBox, Required = true, ErrorMsg = "Pick one",
+                UploadType = UploadTypes.Image, UploadDir = "uploads", MaxFileSize = 200 };
             field.Options.Add(new Option() { Name = "red", Value = "Red" });
             Field saved = new Field(field);
 
             field.Name = "SHADE";
             field.FieldType = FieldTypes.TextBox;
             field.Required = false;
+            field.UploadType = UploadTypes.Audio;
+            field.UploadDir = "files";
+            field.MaxFileSize = 5;
             field.Options[0].Value = "Crimson";
             field.Options.Add(new Option() { Name = "blue", Value = "Blue" });
             field.CopyFrom(saved);
@@ -54,6 +58,9 @@ namespace FormGen.Tests
             Assert.Equal(FieldTypes.ComboBox, field.FieldType);
             Assert.True(field.Required);
             Assert.Equal("Pick one", field.ErrorMsg);
+            Assert.Equal(UploadTypes.Image, field.UploadType);
+            Assert.Equal("uploads", field.UploadDir);
+            Assert.Equal(200, field.MaxFileSize);
             Assert.Single(field.Options);
             Assert.Equal("Red", field.Options[0].Value);
             Assert.NotSame(saved.Options[0], field.Options[0]);

@@ -34,16 +34,24 @@ namespace FormGen
 
 
 		// enables direct access to element of given type in visual tree by its index
+		// (descendants are searched level by level, nearest first)
 		public static T FindVisualChild<T>( DependencyObject obj, int index)
 			where T : DependencyObject
 		{
-			int count = VisualTreeHelper.GetChildrenCount(obj);
 			List<T> items = new List<T>();
-			for ( int i = 0; i < count; ++i )
+			Queue<DependencyObject> parents = new Queue<DependencyObject>();
+			parents.Enqueue( obj );
+			while ( parents.Count > 0 && items.Count <= index )
 			{
-				DependencyObject child = VisualTreeHelper.GetChild(obj, i);
-				if ( child is T )
-					items.Add(child as T);
+				obj = parents.Dequeue();
+				int count = VisualTreeHelper.GetChildrenCount(obj);
+				for ( int i = 0; i < count; ++i )
+				{
+					DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+					if ( child is T )
+						items.Add(child as T);
+					parents.Enqueue( child );
+				}
 			}
 			if ( items.Count > index )
 				return items[index];

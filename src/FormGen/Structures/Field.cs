@@ -92,6 +92,9 @@ namespace FormGen
             this.Value = field._value;
             this.Required = field._required;
             this.ErrorMsg = field._errorMsg;
+            this.UploadType = field._uploadType;
+            this.UploadDir = field._uploadDir;
+            this.MaxFileSize = field._maxFileSize;
             this.Options.Clear();
             foreach (Option opt in field._options)
             {

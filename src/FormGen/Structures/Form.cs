@@ -4,6 +4,8 @@ namespace FormGen
 
     public class Form : INotifyPropertyChanged
     {
+        private string _name = string.Empty;
+        private string _id = string.Empty;
         private string _title = string.Empty;
         private FieldsList _fields = new FieldsList();
         private PagesList _pages = new PagesList();
@@ -19,6 +21,7 @@ namespace FormGen
         private string _respondAdminAddress = string.Empty;
         private string _responseMessage = string.Empty;
         private bool _saveFileAction;
+        private string _saveFileName = string.Empty;
         private StylingSources _stylingSource;
         private TemplatesList _template = TemplatesList.Elegant;
         private string _cssPath = string.Empty;
@@ -28,6 +31,18 @@ namespace FormGen
         private string _leftPanel = string.Empty;
         private string _rightPanel = string.Empty;
         private string _successMsg = string.Empty;
+
+        public string Name
+        {
+            get { return _name; }
+            set { _name = value; NotifyPropertyChanged("Name"); }
+        }
+
+        public string ID
+        {
+            get { return _id; }
+            set { _id = value; NotifyPropertyChanged("ID"); }
+        }
 
         public string Title
         {
@@ -117,6 +132,12 @@ namespace FormGen
         {
             get { return _saveFileAction; }
             set { _saveFileAction = value; NotifyPropertyChanged("SaveFileAction"); }
+        }
+
+        public string SaveFileName
+        {
+            get { return _saveFileName; }
+            set { _saveFileName = value; NotifyPropertyChanged("SaveFileName"); }
         }
 
         public StylingSources StylingSource
