@@ -82,6 +82,7 @@ namespace FormGen
 
                 string path = string.Format("/Embedded/images/calendar/", (int)_form.Template);
                 string folder = Path.Combine(Path.GetDirectoryName(_fileName), "images");
+                Directory.CreateDirectory(folder);
 
                 string[] names = { "cal.gif", "no_cal.gif", "prev_mon.gif", "next_mon.gif", "prev_year.gif", "next_year.gif", "shade_bl.png", "shade_bm.png", "shade_br.png", "shade_mr.png", "shade_tr.png", "pixel.gif" };
 

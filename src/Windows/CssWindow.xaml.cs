@@ -136,7 +136,7 @@ namespace FormGen
                 result.AppendFormat(cssClass.Name == "body" ? "{0} {{\n" : ".{0} {{\n", cssClass.Name);
 
                 if (!string.IsNullOrWhiteSpace(cssClass.FontName)) result.AppendFormat("\tfont-family: {0};\n", cssClass.FontName);
-                if (cssClass.FontSize != 0) result.AppendFormat("\tfont-size: {0};\n", cssClass.FontSize);
+                if (cssClass.FontSize != 0) result.AppendFormat("\tfont-size: {0}px;\n", cssClass.FontSize);
 
                 if (cssClass.Foreground != Colors.Black) result.AppendFormat("\tcolor: #{0:X2}{1:X2}{2:X2};\n", cssClass.Foreground.R, cssClass.Foreground.G, cssClass.Foreground.B);
                 if (cssClass.Background != Colors.White) result.AppendFormat("\tbackground: #{0:X2}{1:X2}{2:X2};\n", cssClass.Background.R, cssClass.Background.G, cssClass.Background.B);
