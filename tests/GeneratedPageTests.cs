@@ -22,7 +22,7 @@ namespace FormGen.Tests
             "<Field><FieldType>CountriesList</FieldType><Caption>Country</Caption><Name>COUNTRY</Name></Field>" +
             "<Field><FieldType>Calendar</FieldType><Caption>Date</Caption><Name>DATE</Name><ErrorMsg>Bad date</ErrorMsg></Field>";
 
-        private static readonly string Root = FindRoot();
+        internal static readonly string Root = FindRoot();
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "formgen-" + Guid.NewGuid().ToString("N"));
         private readonly HttpClient _http = new HttpClient();
         private Process _php;
