@@ -21,8 +21,7 @@ tcal.prototype.toggle = function () {
     if (tcalOpen == this) { this.close(); return; }
     if (tcalOpen) tcalOpen.close();
     var parts = /^(\d{2})\/(\d{2})\/(\d{4})$/.exec(this.input.value);
-    this.selected = parts ? new Date(parts[3], parts[1] - 1, parts[2]) : null;
-    var shown = this.selected || new Date();
+    var shown = parts ? new Date(parts[3], parts[1] - 1, parts[2]) : new Date();
     this.box = document.createElement('div');
     this.box.className = 'tcal';
     this.icon.parentNode.insertBefore(this.box, this.icon.nextSibling);
@@ -38,7 +37,7 @@ tcal.prototype.close = function () {
 };
 
 tcal.prototype.show = function (year, month) {
-    var self = this, today = new Date(), i, day;
+    var self = this, i, day;
     var nav = function (shift, image, title) {
         return '<th><img src="images/' + image + '" alt="' + title + '" title="' + title + '" data-shift="' + shift + '" /></th>';
     };
@@ -51,10 +50,7 @@ tcal.prototype.show = function (year, month) {
     var first = new Date(year, month, 1).getDay(), days = new Date(year, month + 1, 0).getDate();
     for (i = 0; i < first; i++) html += '<td></td>';
     for (day = 1; day <= days; day++) {
-        var css = '';
-        if (year == today.getFullYear() && month == today.getMonth() && day == today.getDate()) css += ' tcalToday';
-        if (this.selected && year == this.selected.getFullYear() && month == this.selected.getMonth() && day == this.selected.getDate()) css += ' tcalSelected';
-        html += '<td class="tcalDay' + css + '" data-day="' + day + '">' + day + '</td>';
+        html += '<td class="tcalDay" data-day="' + day + '">' + day + '</td>';
         if ((first + day) % 7 == 0 && day < days) html += '</tr><tr>';
     }
     this.box.innerHTML = html + '</tr></table>';
