@@ -387,7 +387,7 @@ namespace FormGen
                 }
                 Form.Fields.Clear();
                 foreach (Field field in _predefinedForms[Form.FormType])
-                    Form.Fields.Add(field);
+                    Form.Fields.Add(new Field(field));
                 UpdateMultipage();
             }
             else if (e.PropertyName == "SaveFileAction" && Form.SaveFileAction)
@@ -601,6 +601,7 @@ namespace FormGen
             {
                 UpdateEmails(notifyEmail);
                 UpdateEmails(responseEmail);
+                UpdateMultipage();
                 IsDirty = true;
             }
             else

@@ -265,6 +265,14 @@ namespace FormGen
 				// content should be a valid option - alphanumeric value
 				AlphaNumericValidationRule rule = new AlphaNumericValidationRule( true, false );
 				e.Revert = !( rule.Validate( ( sender as EditableTextBlock ).Text, CultureInfo.CurrentCulture ).IsValid );
+				if ( !e.Revert )
+				{
+					// the edited option gets the same trimmed text as name and value, as a new one does
+					string trimmedOption = ( sender as EditableTextBlock ).Text.Trim();
+					Option option = ( sender as EditableTextBlock ).DataContext as Option;
+					option.Name = trimmedOption;
+					option.Value = trimmedOption;
+				}
 			}
 		}
 
