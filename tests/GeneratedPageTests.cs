@@ -64,7 +64,7 @@ namespace FormGen.Tests
                   "<SendEmailAction>true</SendEmailAction><NotifyEmail>EMAIL</NotifyEmail><NotifyAdminAddress>admin@example.com</NotifyAdminAddress>" +
                   "<StylingSource>CssEditor</StylingSource><Styles><CssClass><Name>body</Name><FontSize>12</FontSize></CssClass></Styles>" +
                   "<SuccessMsg>Message sent.</SuccessMsg>");
-            string values = "NAME_FIRST=John&EMAIL=john@example.org&COUNTRY=FR&DATE=12/31/2026";
+            string values = "NAME_FIRST=Robert+%22Bob%22&EMAIL=john@example.org&COUNTRY=FR&DATE=12/31/2026";
 
             string page = Get();
             Assert.Contains("font-size: 12px;", page);
@@ -78,6 +78,7 @@ namespace FormGen.Tests
 
             page = Post("formgen_page_number=0&" + values);
             Assert.Contains("name=\"formgen_page_number\" value=\"1\"", page);
+            Assert.Contains("name=\"NAME_FIRST\" value=\"Robert &quot;Bob&quot;\"", page);
             Assert.Contains("value=\"Submit\"", page);
 
             page = Post("formgen_page_number=1&" + values);

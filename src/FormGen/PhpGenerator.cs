@@ -332,7 +332,7 @@ namespace FormGen
             }
 
             // setup default value
-            string attr_value = String.Format("<?php if (isset($_POST['{0}']) && strlen(trim($_POST['{0}'])) > 0) echo $_POST['{0}']; else echo \"{1}\"; ?>", field.Name, field.Value.Replace("\"", "\\\""));
+            string attr_value = String.Format("<?php if (isset($_POST['{0}']) && strlen(trim($_POST['{0}'])) > 0) echo htmlspecialchars($_POST['{0}']); else echo \"{1}\"; ?>", field.Name, field.Value.Replace("\"", "\\\""));
 
             switch (field.FieldType)
             {
@@ -621,7 +621,7 @@ namespace FormGen
 
             r = "trim(" + r + ")";
 
-            return !removeCrLf ? r : r.Replace("\n", "").Replace("\r", "");
+            return !removeCrLf ? r : "str_replace(array(\"\\r\", \"\\n\"), '', " + r + ")";
 
         }
 

@@ -198,10 +198,8 @@ namespace FormGen
 			try
 			{
 				XmlSerializer serializer = new XmlSerializer( typeof( T ) );
-				FileStream writer = new FileStream( fileName, FileMode.Create );
-				serializer.Serialize( writer, data );
-				writer.Close();
-				writer.Dispose();
+				using ( FileStream writer = new FileStream( fileName, FileMode.Create ) )
+					serializer.Serialize( writer, data );
 			}
 			// we are ok to save config just on best effort - so new instance of app will be more or less
 			// close to state that was set last time by user
@@ -228,11 +226,8 @@ namespace FormGen
 			try
 			{
 				XmlSerializer serializer = new XmlSerializer( typeof( T ) );
-				FileStream reader = new FileStream( fileName, FileMode.Open );
-				T result = serializer.Deserialize( reader ) as T;
-				reader.Close();
-				reader.Dispose();
-				return result;
+				using ( FileStream reader = new FileStream( fileName, FileMode.Open ) )
+					return serializer.Deserialize( reader ) as T;
 			}
 			// we are ok to fail in reading config - application should operate fine any way - just less done
 			// for customer
@@ -259,8 +254,8 @@ namespace FormGen
 				StreamResourceInfo info = Application.GetResourceStream(
 					new Uri( relativePath, UriKind.Relative ) );
 
-				StreamReader reader = new StreamReader( info.Stream );
-				return reader.ReadToEnd();
+				using ( StreamReader reader = new StreamReader( info.Stream ) )
+					return reader.ReadToEnd();
 			}
 			// if we fail we still can live in any way
 			catch ( Exception )
@@ -307,6 +302,7 @@ namespace FormGen
 				StreamResourceInfo info = Application.GetResourceStream(
 					new Uri( relativePath, UriKind.Relative ) );
 
+				using ( info.Stream )
 				using ( FileStream outFile = new FileStream( fileName, FileMode.Create, FileAccess.Write ) )
 				{
 					info.Stream.CopyTo( outFile );
@@ -345,6 +341,7 @@ namespace FormGen
 			dialog.Multiselect = false;
 			dialog.CheckFileExists = true;
 			dialog.CheckPathExists = true;
+			dialog.InitialDirectory = initialDir;
 			// show dialog and return results if any
 			if ( dialog.ShowDialog( owner ) == true )
 				return dialog.FileName.Trim();
@@ -372,6 +369,7 @@ namespace FormGen
 			dialog.Filter = filter;
 			dialog.FilterIndex = 1;
 			dialog.CheckPathExists = true;
+			dialog.InitialDirectory = initialDir;
 			dialog.FileName = FixFileName( defaultName );
 			// show dialog and return results if any
 			if ( dialog.ShowDialog( owner ) == true )

@@ -189,7 +189,7 @@ namespace FormGen
 				return new ValidationResult( false, "Value cannot be empty" );
 
 			// use regular expression to validate value
-			Regex r = new Regex( @"^[a-zA-Z0-9][\w\.-]*[a-zA-Z0-9]@[a-zA-Z0-9][\w\.-]*[a-zA-Z0-9]\.[a-zA-Z][a-zA-Z\.]*[a-zA-Z]$" );
+			Regex r = new Regex( @"^[a-zA-Z0-9]([\w\.-]*[a-zA-Z0-9])?@[a-zA-Z0-9]([\w\.-]*[a-zA-Z0-9])?\.[a-zA-Z][a-zA-Z\.]*[a-zA-Z]$" );
 			if ( r.IsMatch( strValue ) )
 				return new ValidationResult( true, null );
 			else
@@ -250,7 +250,7 @@ namespace FormGen
 			string strValue = value as string;
 			// check on empty value after trim
 			if ( string.IsNullOrWhiteSpace( strValue ) )
-				return new ValidationResult( false, "Value cannot be empty" );
+				return new ValidationResult( AllowEmpty, AllowEmpty ? null : "Value cannot be empty" );
 
 			// check on being valid relative path
 			if ( FS.IsValidPath( strValue ) )

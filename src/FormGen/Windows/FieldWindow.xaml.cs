@@ -284,6 +284,17 @@ namespace FormGen
 
 
 		/// <summary>
+		/// The field outlives the window - stop listening to it once the window is closed.
+		/// </summary>
+		/// <param name="e">event data</param>
+		protected override void OnClosed( EventArgs e )
+		{
+			_field.PropertyChanged -= new PropertyChangedEventHandler( OnFieldPropertyChanged );
+			base.OnClosed( e );
+		}
+
+
+		/// <summary>
 		/// Unconditional selection of value from bit-mask of allowed upload types.
 		/// </summary>
 		private void UpdateUploadTypes()
