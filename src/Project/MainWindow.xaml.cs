@@ -309,12 +309,17 @@ namespace FormGen
             if (MessageBox.Show("Do you really want to delete all fields?\nThis operation cannot be undone.", "Delete all", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
                 Form.Fields.Clear();
+                UpdateEmails(notifyEmail);
+                UpdateEmails(responseEmail);
+                UpdateMultipage();
+                IsDirty = true;
             }
         }
 
         private void OnAddPage(object target, ExecutedRoutedEventArgs e)
         {
             Form.Pages.Add(new Page() { Title = "New Page" });
+            IsDirty = true;
         }
 
         private void OnDeletePage(object target, ExecutedRoutedEventArgs e)
@@ -327,6 +332,7 @@ namespace FormGen
             }
             (pagesList.SelectedItem as Page).Fields.Clear();
             Form.Pages.Remove(pagesList.SelectedItem as Page);
+            IsDirty = true;
         }
 
         #endregion
@@ -452,6 +458,7 @@ namespace FormGen
             {
                 sourcePage.Fields.Remove(data);
                 submittedPage.Fields.Add(data);
+                IsDirty = true;
             }
         }
 
@@ -465,6 +472,11 @@ namespace FormGen
                 return;
             if (pagesList.SelectedItem != page)
                 pagesList.SelectedItem = page;
+        }
+
+        private void OnPageTitleUpdated(object sender, System.Windows.Data.DataTransferEventArgs e)
+        {
+            IsDirty = true;
         }
 
         /// <summary>
@@ -482,6 +494,7 @@ namespace FormGen
             UpdateEmails(notifyEmail);
             UpdateEmails(responseEmail);
             UpdateMultipage();
+            IsDirty = true;
         }
 
         /// <summary>
