@@ -80,7 +80,7 @@ namespace FormGen
             {
                 _text.AppendLine(FS.LoadTextResource("/Embedded/Scripts/calendar.js"));
 
-                string path = string.Format("/Embedded/images/calendar/", (int)_form.Template);
+                string path = "/Embedded/images/calendar/";
                 string folder = Path.Combine(Path.GetDirectoryName(_fileName), "images");
                 Directory.CreateDirectory(folder);
 
@@ -461,9 +461,7 @@ namespace FormGen
 
             foreach (Field field in _form.Fields)
             {
-                {
-                    _text.AppendFormat("$block .= {0};\n", GetFieldKVPair(field));
-                }
+                _text.AppendFormat("$block .= {0};\n", GetFieldKVPair(field));
             }
 
             _text.AppendLine("return $block;\n } ?>");
@@ -472,9 +470,7 @@ namespace FormGen
 
             foreach (Field field in _form.Fields)
             {
-                {
-                    _text.AppendFormat("$block .= ',\"'.{0}.'\"';\n", GetFieldTextValue(field, true));
-                }
+                _text.AppendFormat("$block .= ',\"'.{0}.'\"';\n", GetFieldTextValue(field, true));
             }
 
             _text.AppendLine("return $block.\"\\n\";\n } ?>");
@@ -485,9 +481,7 @@ namespace FormGen
             _text.AppendLine("<?php  error_reporting(E_ERROR); \n");
             _text.AppendFormat("$pageNumber = 0; $pagesCount = {0}; $confirmPage = {1};\n", _form.MultiPage ? _form.Pages.Count : 1, _form.ConfirmPage.ToString().ToLower());
 
-            string _fs = String.Empty;
-
-            _text.AppendFormat("function GetFileFields() {{ return array(\"{0}\"); }}\n", _fs);
+            _text.Append("function GetFileFields() { return array(\"\"); }\n");
             _text.AppendFormat("function GetSuccessMsg() {{ return \"{0}\"; }}\n", _form.SuccessMsg.Replace("\"", "\\\""));
             _text.AppendFormat("function GetFormTitle() {{ return \"{0}\"; }}\n", _form.Title.Replace("\"", "\\\""));
             _text.AppendFormat("function GetHeaderPanel() {{ return \"{0}\"; }}\n", _form.HeaderPanel.Replace("\"", "\\\""));
@@ -578,45 +572,43 @@ namespace FormGen
         {
             string r = "";
 
+            switch (field.FieldType)
             {
-                switch (field.FieldType)
-                {
-                    case FieldTypes.FullName:
-                        r = String.Format("$_POST['{0}_FIRST'].' '.$_POST['{0}_MIDDLE'].' '.$_POST['{0}_LAST']", field.Name);
-                        break;
+                case FieldTypes.FullName:
+                    r = String.Format("$_POST['{0}_FIRST'].' '.$_POST['{0}_MIDDLE'].' '.$_POST['{0}_LAST']", field.Name);
+                    break;
 
-                    case FieldTypes.CheckBox:
-                        r = String.Format("GetValuesList(\"{0}\", {1})", field.Name, field.Options.Count);
-                        break;
+                case FieldTypes.CheckBox:
+                    r = String.Format("GetValuesList(\"{0}\", {1})", field.Name, field.Options.Count);
+                    break;
 
-                    case FieldTypes.Listbox:
-                        r = String.Format("GetValuesArray(\"{0}\")", field.Name);
-                        break;
+                case FieldTypes.Listbox:
+                    r = String.Format("GetValuesArray(\"{0}\")", field.Name);
+                    break;
 
-                    case FieldTypes.CountriesList:
-                        r = String.Format("GetCountry($_POST['{0}'])", field.Name);
-                        break;
+                case FieldTypes.CountriesList:
+                    r = String.Format("GetCountry($_POST['{0}'])", field.Name);
+                    break;
 
-                    case FieldTypes.StatesList:
-                        r = String.Format("GetState($_POST['{0}'])", field.Name);
-                        break;
+                case FieldTypes.StatesList:
+                    r = String.Format("GetState($_POST['{0}'])", field.Name);
+                    break;
 
-                    case FieldTypes.HobbiesList:
-                        r = String.Format("GetHobby($_POST['{0}'])", field.Name);
-                        break;
+                case FieldTypes.HobbiesList:
+                    r = String.Format("GetHobby($_POST['{0}'])", field.Name);
+                    break;
 
-                    case FieldTypes.JobsList:
-                        r = String.Format("GetJob($_POST['{0}'])", field.Name);
-                        break;
+                case FieldTypes.JobsList:
+                    r = String.Format("GetJob($_POST['{0}'])", field.Name);
+                    break;
 
-                    case FieldTypes.JobType:
-                        r = String.Format("GetJobType($_POST['{0}'])", field.Name);
-                        break;
+                case FieldTypes.JobType:
+                    r = String.Format("GetJobType($_POST['{0}'])", field.Name);
+                    break;
 
-                    default:
-                        r = String.Format("$_POST['{0}']", field.Name);
-                        break;
-                }
+                default:
+                    r = String.Format("$_POST['{0}']", field.Name);
+                    break;
             }
 
             r = "trim(" + r + ")";
