@@ -453,11 +453,11 @@ namespace FormGen
                 return;
             Option data = e.Data.GetData(DragNDropTypeName) as Option;
             Page sourcePage = _dragSource.DataContext as Page;
-            Page submittedPage = (sender as ListBox).DataContext as Page;
-            if(data != null && sourcePage != null && submittedPage != null && sourcePage != submittedPage)
+            Page targetPage = (sender as ListBox).DataContext as Page;
+            if(data != null && sourcePage != null && targetPage != null && sourcePage != targetPage)
             {
                 sourcePage.Fields.Remove(data);
-                submittedPage.Fields.Add(data);
+                targetPage.Fields.Add(data);
                 IsDirty = true;
             }
         }
@@ -633,14 +633,14 @@ namespace FormGen
             if (String.IsNullOrWhiteSpace(displayed))
                 displayed = String.Empty;
             combo.Items.Clear();
-            int counter;
+            int index;
             foreach (Field field in Form.Fields)
             {
                 if (field.FieldType == FieldTypes.Email)
                 {
-                    counter = combo.Items.Add(field.Name);
+                    index = combo.Items.Add(field.Name);
                     if (field.Name == displayed)
-                        combo.SelectedIndex = counter;
+                        combo.SelectedIndex = index;
                 }
             }
         }
