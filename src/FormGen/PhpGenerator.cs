@@ -284,7 +284,7 @@ namespace FormGen
 
             if (_form.MultiPage && _form.Pages.Count > 1)
             {
-                _text.AppendFormat("<input type=\"hidden\" name=\"formgen_page_number\" value=\"<?=$pageNumber?>\" />\n");
+                _text.Append("<input type=\"hidden\" name=\"formgen_page_number\" value=\"<?=$pageNumber?>\" />\n");
                 _text.AppendLine("<table>");
 
                 for (int p = 0; p < _form.Pages.Count; p++)

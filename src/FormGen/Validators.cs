@@ -293,7 +293,7 @@ namespace FormGen
 			// check on duplication of field name - but we have to exclude our own field name from test
 			foreach ( Field field in Fields )
 				if ( !ReferenceEquals( field, OwnField ) && string.Compare( field.Name, strValue, true ) == 0 )
-					return new ValidationResult( false, string.Format( "Field with this name is already present - choose another name" ) );
+					return new ValidationResult( false, "Field with this name is already present - choose another name" );
 
 			return new ValidationResult( true, null );
 		}
